@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace TORVONO
+{
+	public class TouchIndicator : MonoBehaviour
+	{
+	}
+}
