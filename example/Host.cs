@@ -202,7 +202,7 @@ public static class Host
 		{
 			return;
 		}
-		string line = indent + shown.name;
+		string line = indent + shown.name + (shown.localScale.x != 1f ? " (scale " + shown.localScale.x + ")" : string.Empty);
 		foreach (Component component in shown.gameObject.GetComponents<Component>())
 		{
 			line += component switch
@@ -211,6 +211,7 @@ public static class Host
 				Button button => button.interactable ? " [button]" : " [button off]",
 				InputField field => " [input \"" + field.text + "\"]",
 				Slider slider => " [slider " + slider.value + "]",
+				Scrollbar scrollbar => " [scrollbar " + scrollbar.value + "]",
 				Dropdown dropdown => " [dropdown " + dropdown.value + "]",
 				Image image => " [image " + image.fillAmount + "]",
 				_ => string.Empty,
@@ -335,6 +336,7 @@ public static class Host
 			((RectTransform)UI.scrollView[i].transform).sizeDelta = new Vector2(0f, 300f);
 			((RectTransform)Make(path + "/ScrollableList").transform).sizeDelta = new Vector2(0f, 1200f);
 			UI.m_BlocksScroll[i] = Make(path);
+			UI.m_BlocksScroll[i].SetActive(i == 0);
 			UI.m_BlockTypeButtons[i] = Add<Button>("Canvas/menuPanel/Tab_" + lists[i]);
 			Add<Text>("Canvas/menuPanel/Tab_" + lists[i] + "/Text").text = lists[i];
 		}
@@ -346,7 +348,7 @@ public static class Host
 		Add<InputField>("Canvas/msgBox_BuyPremiumBlocks/Item_Count/InputField").characterLimit = 3;
 		Make("Canvas/msgBox_BuyPremiumBlocks/Btn_Buy/Text", typeof(Text));
 		Make("Canvas/msgBox_BuyPremiumBlocks/Btn_Buy", typeof(Button));
-		Make("Canvas/msgBox_BuyOrAdd/Text_Count", typeof(Text));
+		Add<Text>("Canvas/msgBox_BuyOrAdd/Text_Count").text = "0";
 		foreach (string box in new[] { "BuyOrAdd/Btn_Add", "BuyOrAdd/Btn_Next", "BuyOrAdd/Btn_Previous", "BuySkins/Btn_Selected", "BuySkins/Btn_Select", "BuySkins/Btn_Buy/Text", "BuySkins/Btn_Next", "BuySkins/Btn_Previous" })
 		{
 			Make("Canvas/msgBox_" + box, box.EndsWith("Text") ? typeof(Text) : typeof(Button));

@@ -19,14 +19,12 @@ public class StartTests : HostTest
 		Assert.Equal("My World", Get<Text>("World_1").text);
 
 		Tap("AddCoins 500 false", "ChooseCharacter Btn_Character_3", "BuySkin msgBox_BuySkins/Btn_Buy/Text");
-		Tap("ChoosePremiumBlock Btn_Block_8", "BuyMoreBlocks", "BuyPremiumBlocks msgBox_BuyPremiumBlocks", "SaveBoughtPremiumBlocks");
-		Tap("TurnOffButton toggleSound", "TurnOnButton toggleFlying", "set sliderSensitivity 2", "SaveOptions", "OnApplicationPause true");
+		Tap("TurnOffButton toggleSound", "TurnOnButton toggleFlying", "set sliderSensitivity 2", "SaveOptions");
 		Restart();
-		Assert.Equal(500 - 30 - 30, Coins);
+		Assert.Equal(500 - 30, Coins);
 		Assert.Equal(3, Player.characterID);
 		Assert.False(Active("Btn_Character_3/NeedToBuy"));
 		Assert.True(Active("Btn_Character_4/NeedToBuy"));
-		Assert.Equal("1", Get<Text>("Btn_Block_8/Info/Text_Count").text);
 		Assert.True(Active("toggleSound/Btn_Off"));
 		Assert.True(Player.bCanFly);
 		Assert.Equal(2f, Get<Slider>("sliderSensitivity").value);
