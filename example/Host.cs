@@ -56,7 +56,14 @@ public static class Host
 		string line;
 		while ((line = Console.ReadLine()) != null)
 		{
-			Tap(line);
+			try
+			{
+				Tap(line);
+			}
+			catch (Exception e)
+			{
+				Console.WriteLine(e.Message);
+			}
 		}
 	}
 
@@ -80,8 +87,14 @@ public static class Host
 	/// <summary>One line of standard input: NAME ARGS..., set PATH VALUE, wait SECONDS or show [PATH].</summary>
 	public static void Tap(string line)
 	{
-		string[] words = line.Trim().Split(' ', 2);
+		string[] words = line.TrimStart().Split(' ', 2);
 		string rest = words.Length > 1 ? words[1] : string.Empty;
+		if (words[0] == "set")
+		{
+			int space = (rest + " ").IndexOf(' ');
+			Set(Find(rest.Substring(0, space)).gameObject, rest.Substring(Math.Min(space + 1, rest.Length)));
+		}
+		rest = rest.TrimEnd();
 		if (words[0] == "wait")
 		{
 			for (int frames = (int)Math.Round(float.Parse(rest, CultureInfo.InvariantCulture) / Time.deltaTime); frames > 0; frames--)
@@ -93,11 +106,7 @@ public static class Host
 		{
 			Show(rest.Length > 0 ? Find(rest) : m_Root.transform, string.Empty);
 		}
-		else if (words[0] == "set")
-		{
-			Set(Find(rest.Substring(0, rest.IndexOf(' '))).gameObject, rest.Substring(rest.IndexOf(' ') + 1));
-		}
-		else if (words[0].Length > 0)
+		else if (words[0] != "set" && words[0].Length > 0)
 		{
 			Calls(words[0], rest);
 		}

@@ -43,13 +43,29 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 
 	/// <summary>
 	/// Values are kept in PlayerPrefs beside a check value. A value read whose check no longer fits
-	/// (it was edited outside ObscuredPrefs) calls onAlterationDetected.
+	/// (it was edited outside ObscuredPrefs) calls onAlterationDetected, or, when that is not set yet,
+	/// once it is set.
 	/// </summary>
 	public static class ObscuredPrefs
 	{
 		private const string CheckSuffix = "#check";
 
-		public static Action onAlterationDetected;
+		private static Action m_OnAlterationDetected;
+
+		private static bool m_AlterationPending;
+
+		public static Action onAlterationDetected
+		{
+			get => m_OnAlterationDetected;
+			set
+			{
+				m_OnAlterationDetected = value;
+				if (m_AlterationPending)
+				{
+					ReportAlteration();
+				}
+			}
+		}
 
 		public static bool HasKey(string key) => PlayerPrefs.HasKey(key);
 
@@ -58,7 +74,7 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 			string value = PlayerPrefs.GetString(key, null);
 			if (value != null && PlayerPrefs.GetString(key + CheckSuffix, null) != Check(key, value))
 			{
-				onAlterationDetected?.Invoke();
+				ReportAlteration();
 			}
 			return value ?? string.Empty;
 		}
@@ -76,6 +92,12 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 		public static void SetInt(string key, int value) => SetString(key, value.ToString());
 
 		public static void Save() => PlayerPrefs.Save();
+
+		private static void ReportAlteration()
+		{
+			m_AlterationPending = m_OnAlterationDetected == null;
+			m_OnAlterationDetected?.Invoke();
+		}
 
 		private static string Check(string key, string value) => Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes(key + "\n" + value)), 0, 8);
 	}
