@@ -139,6 +139,7 @@ public class ShopTests : HostTest
 		Assert.Equal(5, Player.characterID);
 		Assert.False(Active("Btn_Character_5/NeedToBuy"));
 		Assert.Equal("5,", ObscuredPrefs.GetString("Characters"));
+		Assert.Contains("Sound: Bought", Output.ToString());
 		Tap("NextCharacter", "BuySkin msgBox_BuySkins/Btn_Buy/Text");
 		Assert.True(Active("msgBox_FreeCoins"));
 		Assert.True(Active("Btn_Character_6/NeedToBuy"));

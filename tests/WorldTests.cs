@@ -23,6 +23,8 @@ public class WorldTests : HostTest
 		Assert.True(Player.bCanFly);
 		Assert.False(Global.bInverseRotation);
 		Assert.False(Get<Button>("toggleInverseRotation/Btn_On").interactable);
+		Tap("ChooseCharacter Btn_Character_2", "BuySkin msgBox_BuySkins/Btn_Buy/Text");
+		Assert.DoesNotContain("Sound:", Output.ToString());
 		Tap("TurnOnButton toggleThirdPerson");
 		Assert.Equal(PlayerController.CameraMode.ThirdPerson, Player.cameraMode);
 		Assert.True(Get<Button>("toggleInverseRotation/Btn_On").interactable);
