@@ -91,24 +91,23 @@ public static class Host
 		string rest = words.Length > 1 ? words[1] : string.Empty;
 		if (words[0] == "set")
 		{
-			int space = (rest + " ").IndexOf(' ');
-			Set(Find(rest.Substring(0, space)).gameObject, rest.Substring(Math.Min(space + 1, rest.Length)));
+			string[] target = rest.Split(' ', 2);
+			Set(Find(target[0]).gameObject, target.Length > 1 ? target[1] : string.Empty);
 		}
-		rest = rest.TrimEnd();
-		if (words[0] == "wait")
+		else if (words[0] == "wait")
 		{
 			for (int frames = (int)Math.Round(float.Parse(rest, CultureInfo.InvariantCulture) / Time.deltaTime); frames > 0; frames--)
 			{
-				Call(null, typeof(MonoBehaviour).GetMethod("RunFrame"), new object[0]);
+				MonoBehaviour.RunFrame();
 			}
 		}
 		else if (words[0] == "show")
 		{
-			Show(rest.Length > 0 ? Find(rest) : m_Root.transform, string.Empty);
+			Show(rest.Trim().Length > 0 ? Find(rest.Trim()) : m_Root.transform, string.Empty);
 		}
-		else if (words[0] != "set" && words[0].Length > 0)
+		else if (words[0].Length > 0)
 		{
-			Calls(words[0], rest);
+			Calls(words[0], rest.TrimEnd());
 		}
 		if (SceneManager.requestedScene == 0)
 		{

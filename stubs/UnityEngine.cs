@@ -179,8 +179,9 @@ namespace UnityEngine
 
 		public static void Save()
 		{
+			string[] lines = Values.Select(p => p.Key + "\t" + p.Value).ToArray();
 			Directory.CreateDirectory(Application.persistentDataPath);
-			File.WriteAllLines(m_File, Values.Select(p => p.Key + "\t" + p.Value));
+			File.WriteAllLines(m_File, lines);
 		}
 	}
 
