@@ -149,11 +149,8 @@ public static class Host
 			{
 				continue;
 			}
-			if (args.Length == parameters.Length)
-			{
-				Call(UI, method, values);
-				return;
-			}
+			Call(UI, method, values);
+			return;
 		}
 		Console.WriteLine("No tap " + name + " takes \"" + rest + "\"");
 	}

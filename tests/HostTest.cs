@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using TORVONO;
 using UnityEngine;
 using UnityEngine.UI;
@@ -25,6 +26,8 @@ public abstract class HostTest : IDisposable
 	}
 
 	protected PlayerController Player => Global.playerController;
+
+	protected static int[] Bar => Host.UI.inventoryBlocks.Select(b => b.blockIndex).ToArray();
 
 	protected int Coins => int.Parse(Get<Text>("m_CoinsText").text);
 

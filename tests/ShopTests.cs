@@ -6,8 +6,6 @@ using Xunit;
 
 public class ShopTests : HostTest
 {
-	private static int[] Bar => Host.UI.inventoryBlocks.Select(b => b.blockIndex).ToArray();
-
 	private static bool On(string path) => Get<Button>(path).interactable;
 
 	[Fact]

@@ -8,8 +8,6 @@ using Xunit;
 
 public class WorldTests : HostTest
 {
-	private static int[] Bar => Host.UI.inventoryBlocks.Select(b => b.blockIndex).ToArray();
-
 	private static string World(int index) => Get<Text>("World_" + index).text;
 
 	private static void CreateWorld(string name) => Tap("EnableNewTerrain true", "set inputField_TerrainName " + name, "CreateNewTerrain");
