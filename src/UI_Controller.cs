@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using CodeStage.AntiCheat.Detectors;
 using CodeStage.AntiCheat.ObscuredTypes;
@@ -262,22 +263,22 @@ public class UI_Controller : MonoBehaviour
 		if (!ObscuredPrefs.HasKey("GiftTakeTime"))
 		{
 			m_GiftAvailableTime = DateTime.Now;
-			ObscuredPrefs.SetString("GiftTakeTime", m_GiftAvailableTime.ToString());
+			ObscuredPrefs.SetString("GiftTakeTime", m_GiftAvailableTime.ToString(CultureInfo.InvariantCulture));
 		}
 		else
 		{
 			// The time is written with DateTime.ToString and read with Convert.ToDateTime. Both
-			// use the current culture.
-			m_GiftAvailableTime = Convert.ToDateTime(ObscuredPrefs.GetString("GiftTakeTime"));
+			// use the invariant culture, so a change of device language keeps it readable.
+			m_GiftAvailableTime = Convert.ToDateTime(ObscuredPrefs.GetString("GiftTakeTime"), CultureInfo.InvariantCulture);
 		}
 		if (!ObscuredPrefs.HasKey("BonusTakeTime"))
 		{
 			m_BonusAvailableTime = DateTime.Now;
-			ObscuredPrefs.SetString("BonusTakeTime", m_BonusAvailableTime.ToString());
+			ObscuredPrefs.SetString("BonusTakeTime", m_BonusAvailableTime.ToString(CultureInfo.InvariantCulture));
 		}
 		else
 		{
-			m_BonusAvailableTime = Convert.ToDateTime(ObscuredPrefs.GetString("BonusTakeTime"));
+			m_BonusAvailableTime = Convert.ToDateTime(ObscuredPrefs.GetString("BonusTakeTime"), CultureInfo.InvariantCulture);
 		}
 		// Each timer coroutine refreshes its label once a minute. It stops itself once the time
 		// has passed.
@@ -1336,7 +1337,7 @@ public class UI_Controller : MonoBehaviour
 			int num = UnityEngine.Random.Range(5, 10) * m_GiftCounter;
 			m_GiftMenuTimer.text = "Next Gift In " + num + " Min";
 			m_GiftAvailableTime = DateTime.Now.AddMinutes(num);
-			ObscuredPrefs.SetString("GiftTakeTime", m_GiftAvailableTime.ToString());
+			ObscuredPrefs.SetString("GiftTakeTime", m_GiftAvailableTime.ToString(CultureInfo.InvariantCulture));
 			StartCoroutine(UpdateGiftTimer());
 			UnityEngine.Debug.Log("Gift. Coin count: ");
 		}
@@ -1405,10 +1406,11 @@ public class UI_Controller : MonoBehaviour
 
 	public void ShowCoinsInfo(int count)
 	{
-		// The popup is hidden before being shown again, so a new reward restarts its display. It
-		// hides itself after 2 seconds.
+		// The popup is hidden, and its pending hide cancelled, before being shown again, so a new
+		// reward restarts its display. It hides itself after 2 seconds.
 		if (coinsInfo.activeSelf)
 		{
+			CancelInvoke("HideCoinsInfo");
 			HideCoinsInfo();
 		}
 		coinsInfo.SetActive(true);
@@ -1611,7 +1613,7 @@ public class UI_Controller : MonoBehaviour
 		// the level loads.
 		int num = UnityEngine.Random.Range(15, 30) * m_BonusCounter;
 		m_BonusAvailableTime = DateTime.Now.AddMinutes(num);
-		ObscuredPrefs.SetString("BonusTakeTime", m_BonusAvailableTime.ToString());
+		ObscuredPrefs.SetString("BonusTakeTime", m_BonusAvailableTime.ToString(CultureInfo.InvariantCulture));
 		StartCoroutine(UpdateBonusTimer());
 		// The current world and coins are saved before scene 0 reloads, so nothing from the
 		// running world is lost.

@@ -1,3 +1,4 @@
+using System.Globalization;
 using CodeStage.AntiCheat.ObscuredTypes;
 using TORVONO;
 using UnityEngine;
@@ -28,8 +29,14 @@ public class RewardTests : HostTest
 		Assert.True(Active("coinsInfo"));
 		Tap("wait 0.2");
 		Assert.False(Active("coinsInfo"));
+		// The gift time is stored under one device language and read back under another.
+		CultureInfo.CurrentCulture = new CultureInfo("ar-SA");
 		Tap("GetGift true");
 		Assert.Matches("^Next Gift In (10|12|14|16|18) Min$", Text("m_GiftMenuTimer"));
+		CultureInfo.CurrentCulture = new CultureInfo("en-US");
+		Restart();
+		Assert.Matches("^(10|12|14|16|18) Min$", Text("Btn_Gift/Text"));
+		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 	}
 
 	[Fact]
