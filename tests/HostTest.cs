@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using TORVONO;
@@ -15,6 +16,8 @@ using Xunit;
 public abstract class HostTest : IDisposable
 {
 	private readonly TextWriter m_Console = Console.Out;
+
+	private readonly CultureInfo m_Culture = CultureInfo.CurrentCulture;
 
 	protected readonly StringWriter Output = new StringWriter();
 
@@ -53,6 +56,7 @@ public abstract class HostTest : IDisposable
 	public void Dispose()
 	{
 		Console.SetOut(m_Console);
+		CultureInfo.CurrentCulture = m_Culture;
 		Directory.Delete(Application.persistentDataPath, true);
 	}
 }

@@ -36,7 +36,6 @@ public class RewardTests : HostTest
 		CultureInfo.CurrentCulture = new CultureInfo("en-US");
 		Restart();
 		Assert.Matches("^(10|12|14|16|18) Min$", Text("Btn_Gift/Text"));
-		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 	}
 
 	[Fact]
