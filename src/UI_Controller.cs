@@ -133,7 +133,7 @@ public class UI_Controller : MonoBehaviour
 
 	public float scrollSpeed;
 
-	private GameObject currentPemiumBlockInfo;
+	private GameObject currentPremiumBlockInfo;
 
 	private GameObject currentCharacterLock;
 
@@ -535,7 +535,7 @@ public class UI_Controller : MonoBehaviour
 				break;
 			}
 		}
-		currentPemiumBlockInfo = btn_Block.transform.Find("Info").gameObject;
+		currentPremiumBlockInfo = btn_Block.transform.Find("Info").gameObject;
 		ShowPremiumBlock();
 	}
 
@@ -549,7 +549,7 @@ public class UI_Controller : MonoBehaviour
 		Text component2 = msgBox_BuyPremiumBlocks.transform.Find("Btn_Buy").Find("Text").GetComponent<Text>();
 		int result = 0;
 		num = int.Parse(component.text);
-		result = int.Parse(currentPemiumBlockInfo.transform.Find("Text_Price").GetComponent<Text>().text);
+		result = int.Parse(currentPremiumBlockInfo.transform.Find("Text_Price").GetComponent<Text>().text);
 		if (increase)
 		{
 			if (num < 999)
@@ -588,7 +588,7 @@ public class UI_Controller : MonoBehaviour
 		int num = 1;
 		Text component = msgBox_BuyPremiumBlocks.transform.Find("Btn_Buy").Find("Text").GetComponent<Text>();
 		int result = 0;
-		result = int.Parse(currentPemiumBlockInfo.transform.Find("Text_Price").GetComponent<Text>().text);
+		result = int.Parse(currentPremiumBlockInfo.transform.Find("Text_Price").GetComponent<Text>().text);
 		num = int.Parse(inpField.text);
 		if (num < 1)
 		{
@@ -613,7 +613,7 @@ public class UI_Controller : MonoBehaviour
 	public void BuyMoreBlocks()
 	{
 		msgBox_BuyPremiumBlocks.SetActive(true);
-		msgBox_BuyPremiumBlocks.transform.Find("Btn_Buy").Find("Text").GetComponent<Text>().text = currentPemiumBlockInfo.transform.Find("Text_Price").GetComponent<Text>().text;
+		msgBox_BuyPremiumBlocks.transform.Find("Btn_Buy").Find("Text").GetComponent<Text>().text = currentPremiumBlockInfo.transform.Find("Text_Price").GetComponent<Text>().text;
 		msgBox_BuyPremiumBlocks.transform.Find("Icons").Find("Icon_" + currentBlockIndex).gameObject.SetActive(true);
 		activeIconIndex = currentBlockIndex;
 		InputField component = msgBox_BuyPremiumBlocks.transform.Find("Item_Count").Find("InputField").GetComponent<InputField>();
@@ -632,7 +632,7 @@ public class UI_Controller : MonoBehaviour
 		{
 			inventoryBlock.button.transform.Find("Block_" + currentBlockIndex).gameObject.SetActive(true);
 			inventoryBlock.blockIndex = currentBlockIndex;
-			Text component = currentPemiumBlockInfo.transform.Find("Text_Count").GetComponent<Text>();
+			Text component = currentPremiumBlockInfo.transform.Find("Text_Count").GetComponent<Text>();
 			inventoryBlock.SetTextCount(component.text);
 			inventoryBlock.txt_Count.transform.GetChild(0).gameObject.SetActive(false);
 		}
@@ -690,11 +690,11 @@ public class UI_Controller : MonoBehaviour
 			AddCoins(0, false);
 			soundController.PlaySound(1);
 			// The part after the second underscore of the block button name is the block id.
-			string[] array = currentPemiumBlockInfo.transform.parent.gameObject.name.Split('_');
+			string[] array = currentPremiumBlockInfo.transform.parent.gameObject.name.Split('_');
 			int num = int.Parse(array[2]);
 			int num2 = int.Parse(tr_MsgBox.Find("Item_Count").Find("InputField").GetComponent<InputField>().text);
 			AddPremiumBlockCount(num, num2);
-			msgBox_BuyOrAdd.transform.Find("Text_Count").GetComponent<Text>().text = currentPemiumBlockInfo.transform.Find("Text_Count").GetComponent<Text>().text;
+			msgBox_BuyOrAdd.transform.Find("Text_Count").GetComponent<Text>().text = currentPremiumBlockInfo.transform.Find("Text_Count").GetComponent<Text>().text;
 			msgBox_BuyOrAdd.SetActive(true);
 			UpdateBuyOrAddButtonInteractable();
 			Dictionary<string, string> dictionary = new Dictionary<string, string>();
@@ -724,7 +724,7 @@ public class UI_Controller : MonoBehaviour
 		string[] array = queuePremiumBlocks[currentQueuePBIndex].name.Split('_');
 		currentBlockIndex = 0;
 		int.TryParse(array[2], out currentBlockIndex);
-		currentPemiumBlockInfo = queuePremiumBlocks[currentQueuePBIndex].Find("Info").gameObject;
+		currentPremiumBlockInfo = queuePremiumBlocks[currentQueuePBIndex].Find("Info").gameObject;
 		ShowPremiumBlock();
 	}
 
@@ -737,7 +737,7 @@ public class UI_Controller : MonoBehaviour
 		string[] array = queuePremiumBlocks[currentQueuePBIndex].name.Split('_');
 		currentBlockIndex = 0;
 		int.TryParse(array[2], out currentBlockIndex);
-		currentPemiumBlockInfo = queuePremiumBlocks[currentQueuePBIndex].Find("Info").gameObject;
+		currentPremiumBlockInfo = queuePremiumBlocks[currentQueuePBIndex].Find("Info").gameObject;
 		ShowPremiumBlock();
 	}
 
@@ -763,7 +763,7 @@ public class UI_Controller : MonoBehaviour
 			msgBox_BuyOrAdd.SetActive(true);
 		}
 		HideActiveIcon(msgBox_BuyOrAdd.transform.Find("Icons"));
-		msgBox_BuyOrAdd.transform.Find("Text_Count").GetComponent<Text>().text = currentPemiumBlockInfo.transform.Find("Text_Count").GetComponent<Text>().text;
+		msgBox_BuyOrAdd.transform.Find("Text_Count").GetComponent<Text>().text = currentPremiumBlockInfo.transform.Find("Text_Count").GetComponent<Text>().text;
 		msgBox_BuyOrAdd.transform.Find("Icons").Find("Icon_" + currentBlockIndex).gameObject.SetActive(true);
 		activeIconIndex = currentBlockIndex;
 		UpdateBuyOrAddButtonInteractable();
@@ -950,7 +950,7 @@ public class UI_Controller : MonoBehaviour
 		if (move)
 		{
 			TopBlocks();
-			CancelInvoke("BottonBlocks");
+			CancelInvoke("BottomBlocks");
 		}
 		else
 		{
@@ -962,12 +962,12 @@ public class UI_Controller : MonoBehaviour
 	{
 		if (move)
 		{
-			BottonBlocks();
+			BottomBlocks();
 			CancelInvoke("TopBlocks");
 		}
 		else
 		{
-			CancelInvoke("BottonBlocks");
+			CancelInvoke("BottomBlocks");
 		}
 	}
 
@@ -982,11 +982,11 @@ public class UI_Controller : MonoBehaviour
 		Invoke("TopBlocks", Time.deltaTime);
 	}
 
-	private void BottonBlocks()
+	private void BottomBlocks()
 	{
 		float num = scrollView[m_OldBlockType].GetComponent<RectTransform>().sizeDelta.y / scrollView[m_OldBlockType].transform.Find("ScrollableList").GetComponent<RectTransform>().sizeDelta.y;
 		scrollView[m_OldBlockType].verticalScrollbar.value -= num * scrollSpeed * Time.deltaTime;
-		Invoke("BottonBlocks", Time.deltaTime);
+		Invoke("BottomBlocks", Time.deltaTime);
 	}
 
 	/// <summary>
@@ -1043,7 +1043,7 @@ public class UI_Controller : MonoBehaviour
 				if (transform != null)
 				{
 					currentBlockIndex = num;
-					currentPemiumBlockInfo = transform.transform.Find("Info").gameObject;
+					currentPremiumBlockInfo = transform.transform.Find("Info").gameObject;
 					AddBlockToInventory();
 				}
 			}
