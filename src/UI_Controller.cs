@@ -389,18 +389,18 @@ public class UI_Controller : MonoBehaviour
 		{
 			// The part after the second underscore of the button name is the character id. If
 			// parsing fails, the id is 0.
-			string[] array = defaultBtn_Character.name.Split('_');
-			int Result = 0;
-			int.TryParse(array[2], out Result);
-			SetCharacter(defaultBtn_Character, (ushort)Result);
+			string[] nameParts = defaultBtn_Character.name.Split('_');
+			int characterId = 0;
+			int.TryParse(nameParts[2], out characterId);
+			SetCharacter(defaultBtn_Character, (ushort)characterId);
 		}
 		else
 		{
-			int @int = ObscuredPrefs.GetInt("SelectedCharacterID");
+			int characterId = ObscuredPrefs.GetInt("SelectedCharacterID");
 			// The saved id must match an existing Btn_Character_ button. Otherwise Find returns
 			// null and .gameObject throws.
-			GameObject btn_Character = scrollView[2].transform.Find("ScrollableList").Find("Btn_Character_" + @int).gameObject;
-			SetCharacter(btn_Character, (ushort)@int);
+			GameObject btn_Character = scrollView[2].transform.Find("ScrollableList").Find("Btn_Character_" + characterId).gameObject;
+			SetCharacter(btn_Character, (ushort)characterId);
 		}
 		// The toggle button starts non-interactable and shows its "on" icon.
 		EnableToggle(false);
@@ -446,11 +446,11 @@ public class UI_Controller : MonoBehaviour
 	/// </summary>
 	public void ChooseInventoryBlock(GameObject btn)
 	{
-		string[] array = btn.name.Split('_');
-		ushort Result = 0;
-		ushort.TryParse(array[1], out Result);
-		Result = (ushort)(Result - 1);
-		if (Result < 0 || Result >= inventoryBlocks.Length || inventoryBlocks[Result].blockIndex == 0)
+		string[] nameParts = btn.name.Split('_');
+		ushort slot = 0;
+		ushort.TryParse(nameParts[1], out slot);
+		slot = (ushort)(slot - 1);
+		if (slot < 0 || slot >= inventoryBlocks.Length || inventoryBlocks[slot].blockIndex == 0)
 		{
 			return;
 		}
@@ -458,25 +458,25 @@ public class UI_Controller : MonoBehaviour
 		// the cleared slot was selected, the selection is dropped.
 		if (menuPanel.activeSelf)
 		{
-			if (Result == 0)
+			if (slot == 0)
 			{
 				return;
 			}
-			if (Result == currentInventoryBlockIndex)
+			if (slot == currentInventoryBlockIndex)
 			{
 				inventorySelectIcon.SetActive(false);
 				currentInventoryBlockIndex = -1;
 			}
-			inventoryBlocks[Result].button.transform.Find("Block_" + inventoryBlocks[Result].blockIndex).gameObject.SetActive(false);
-			inventoryBlocks[Result].blockIndex = 0;
-			inventoryBlocks[Result].SetTextCount(string.Empty);
-			inventoryBlocks[Result].txt_Count.transform.GetChild(0).gameObject.SetActive(true);
+			inventoryBlocks[slot].button.transform.Find("Block_" + inventoryBlocks[slot].blockIndex).gameObject.SetActive(false);
+			inventoryBlocks[slot].blockIndex = 0;
+			inventoryBlocks[slot].SetTextCount(string.Empty);
+			inventoryBlocks[slot].txt_Count.transform.GetChild(0).gameObject.SetActive(true);
 		}
 		else
 		{
 			// Outside the menu a tap selects the slot, moves the highlight onto it and hands its
 			// block to the inventory as the held block.
-			currentInventoryBlockIndex = Result;
+			currentInventoryBlockIndex = slot;
 			inventorySelectIcon.SetActive(true);
 			inventorySelectIcon.transform.position = inventoryBlocks[currentInventoryBlockIndex].button.transform.position;
 			inventory.SetHeldBlock((ushort)inventoryBlocks[currentInventoryBlockIndex].blockIndex);
@@ -494,10 +494,10 @@ public class UI_Controller : MonoBehaviour
 
 	public void HideActiveIcon(Transform icons)
 	{
-		Transform transform = icons.Find("Icon_" + activeIconIndex);
-		if (transform != null)
+		Transform icon = icons.Find("Icon_" + activeIconIndex);
+		if (icon != null)
 		{
-			transform.gameObject.SetActive(false);
+			icon.gameObject.SetActive(false);
 		}
 	}
 
@@ -507,14 +507,14 @@ public class UI_Controller : MonoBehaviour
 	/// </summary>
 	public void ChooseBlock(GameObject btn_Block)
 	{
-		string[] array = btn_Block.name.Split('_');
-		ushort Result = 0;
-		ushort.TryParse(array[2], out Result);
-		InventoryBlock inventoryBlock = GetInventoryBlock(Result);
+		string[] nameParts = btn_Block.name.Split('_');
+		ushort blockId = 0;
+		ushort.TryParse(nameParts[2], out blockId);
+		InventoryBlock inventoryBlock = GetInventoryBlock(blockId);
 		if (inventoryBlock != null)
 		{
-			inventoryBlock.button.transform.Find("Block_" + Result).gameObject.SetActive(true);
-			inventoryBlock.blockIndex = Result;
+			inventoryBlock.button.transform.Find("Block_" + blockId).gameObject.SetActive(true);
+			inventoryBlock.blockIndex = blockId;
 			// Regular blocks carry no count, so the text is empty and child 0 of the count text is
 			// shown in its place.
 			inventoryBlock.SetTextCount(string.Empty);
@@ -524,9 +524,9 @@ public class UI_Controller : MonoBehaviour
 
 	public void ChoosePremiumBlock(GameObject btn_Block)
 	{
-		string[] array = btn_Block.name.Split('_');
+		string[] nameParts = btn_Block.name.Split('_');
 		currentBlockIndex = 0;
-		int.TryParse(array[2], out currentBlockIndex);
+		int.TryParse(nameParts[2], out currentBlockIndex);
 		for (int i = 0; i < queuePremiumBlocks.Count; i++)
 		{
 			if (queuePremiumBlocks[i] == btn_Block.transform)
@@ -544,38 +544,38 @@ public class UI_Controller : MonoBehaviour
 	/// </summary>
 	public void ChangePremiumBlockCount(bool increase)
 	{
-		int num = 1;
-		InputField component = msgBox_BuyPremiumBlocks.transform.Find("Item_Count").Find("InputField").GetComponent<InputField>();
-		Text component2 = msgBox_BuyPremiumBlocks.transform.Find("Btn_Buy").Find("Text").GetComponent<Text>();
-		int result = 0;
-		num = int.Parse(component.text);
-		result = int.Parse(currentPremiumBlockInfo.transform.Find("Text_Price").GetComponent<Text>().text);
+		int amount = 1;
+		InputField inputField = msgBox_BuyPremiumBlocks.transform.Find("Item_Count").Find("InputField").GetComponent<InputField>();
+		Text txt_Total = msgBox_BuyPremiumBlocks.transform.Find("Btn_Buy").Find("Text").GetComponent<Text>();
+		int price = 0;
+		amount = int.Parse(inputField.text);
+		price = int.Parse(currentPremiumBlockInfo.transform.Find("Text_Price").GetComponent<Text>().text);
 		if (increase)
 		{
-			if (num < 999)
+			if (amount < 999)
 			{
-				num++;
+				amount++;
 			}
 		}
-		else if (num > 1)
+		else if (amount > 1)
 		{
-			num--;
+			amount--;
 		}
 		// The character limit is raised for the assignment and then restored, so the new value is
 		// not cut off by the limit.
-		component.characterLimit++;
-		component.text = num.ToString();
-		component.characterLimit--;
+		inputField.characterLimit++;
+		inputField.text = amount.ToString();
+		inputField.characterLimit--;
 		// The button shows the total price. For example, a price of 25 and an amount of 4 gives
 		// 100, shown in red when it exceeds the coins.
-		component2.text = (result * num).ToString();
-		if (result * num > m_Coins)
+		txt_Total.text = (price * amount).ToString();
+		if (price * amount > m_Coins)
 		{
-			component2.color = Color.red;
+			txt_Total.color = Color.red;
 		}
 		else
 		{
-			component2.color = Color.white;
+			txt_Total.color = Color.white;
 		}
 	}
 
@@ -585,24 +585,24 @@ public class UI_Controller : MonoBehaviour
 	/// </summary>
 	public void ChangePremiumBlockCount(InputField inpField)
 	{
-		int num = 1;
-		Text component = msgBox_BuyPremiumBlocks.transform.Find("Btn_Buy").Find("Text").GetComponent<Text>();
-		int result = 0;
-		result = int.Parse(currentPremiumBlockInfo.transform.Find("Text_Price").GetComponent<Text>().text);
-		num = int.Parse(inpField.text);
-		if (num < 1)
+		int amount = 1;
+		Text txt_Total = msgBox_BuyPremiumBlocks.transform.Find("Btn_Buy").Find("Text").GetComponent<Text>();
+		int price = 0;
+		price = int.Parse(currentPremiumBlockInfo.transform.Find("Text_Price").GetComponent<Text>().text);
+		amount = int.Parse(inpField.text);
+		if (amount < 1)
 		{
-			num = 1;
+			amount = 1;
 		}
-		inpField.text = num.ToString();
-		component.text = (result * num).ToString();
-		if (result * num > m_Coins)
+		inpField.text = amount.ToString();
+		txt_Total.text = (price * amount).ToString();
+		if (price * amount > m_Coins)
 		{
-			component.color = Color.red;
+			txt_Total.color = Color.red;
 		}
 		else
 		{
-			component.color = Color.white;
+			txt_Total.color = Color.white;
 		}
 	}
 
@@ -616,9 +616,9 @@ public class UI_Controller : MonoBehaviour
 		msgBox_BuyPremiumBlocks.transform.Find("Btn_Buy").Find("Text").GetComponent<Text>().text = currentPremiumBlockInfo.transform.Find("Text_Price").GetComponent<Text>().text;
 		msgBox_BuyPremiumBlocks.transform.Find("Icons").Find("Icon_" + currentBlockIndex).gameObject.SetActive(true);
 		activeIconIndex = currentBlockIndex;
-		InputField component = msgBox_BuyPremiumBlocks.transform.Find("Item_Count").Find("InputField").GetComponent<InputField>();
-		component.text = "1";
-		ChangePremiumBlockCount(component);
+		InputField inputField = msgBox_BuyPremiumBlocks.transform.Find("Item_Count").Find("InputField").GetComponent<InputField>();
+		inputField.text = "1";
+		ChangePremiumBlockCount(inputField);
 	}
 
 	/// <summary>
@@ -632,8 +632,8 @@ public class UI_Controller : MonoBehaviour
 		{
 			inventoryBlock.button.transform.Find("Block_" + currentBlockIndex).gameObject.SetActive(true);
 			inventoryBlock.blockIndex = currentBlockIndex;
-			Text component = currentPremiumBlockInfo.transform.Find("Text_Count").GetComponent<Text>();
-			inventoryBlock.SetTextCount(component.text);
+			Text txt_Count = currentPremiumBlockInfo.transform.Find("Text_Count").GetComponent<Text>();
+			inventoryBlock.SetTextCount(txt_Count.text);
 			inventoryBlock.txt_Count.transform.GetChild(0).gameObject.SetActive(false);
 		}
 		UpdateBuyOrAddButtonInteractable();
@@ -645,22 +645,22 @@ public class UI_Controller : MonoBehaviour
 	/// </summary>
 	public void AddPremiumBlockCount(int blockIndex, int value)
 	{
-		Transform transform = scrollView[1].transform.GetChild(1).Find("Btn_Block_" + blockIndex);
-		Text component = transform.transform.Find("Info").Find("Text_Count").GetComponent<Text>();
-		int num = int.Parse(component.text) + value;
-		if (num < 0)
+		Transform btn_Block = scrollView[1].transform.GetChild(1).Find("Btn_Block_" + blockIndex);
+		Text txt_Count = btn_Block.transform.Find("Info").Find("Text_Count").GetComponent<Text>();
+		int count = int.Parse(txt_Count.text) + value;
+		if (count < 0)
 		{
-			num = 0;
+			count = 0;
 		}
-		component.text = num.ToString();
+		txt_Count.text = count.ToString();
 		for (int i = 1; i < inventoryBlocks.Length; i++)
 		{
 			if (inventoryBlocks[i].blockIndex == blockIndex)
 			{
-				inventoryBlocks[i].SetTextCount(component.text);
+				inventoryBlocks[i].SetTextCount(txt_Count.text);
 				// When the count reaches 0, the slot is emptied, the selection is cleared and the
 				// player's current block is reset to -1.
-				if (int.Parse(component.text) == 0)
+				if (int.Parse(txt_Count.text) == 0)
 				{
 					inventorySelectIcon.SetActive(false);
 					currentInventoryBlockIndex = -1;
@@ -681,25 +681,25 @@ public class UI_Controller : MonoBehaviour
 	/// </summary>
 	public void BuyPremiumBlocks(Transform tr_MsgBox)
 	{
-		int Result = 0;
-		int.TryParse(tr_MsgBox.Find("Btn_Buy").Find("Text").GetComponent<Text>().text, out Result);
-		if (Result <= m_Coins)
+		int price = 0;
+		int.TryParse(tr_MsgBox.Find("Btn_Buy").Find("Text").GetComponent<Text>().text, out price);
+		if (price <= m_Coins)
 		{
-			m_Coins -= Result;
+			m_Coins -= price;
 			ObscuredPrefs.SetInt("Coins", m_Coins);
 			AddCoins(0, false);
 			soundController.PlaySound(1);
 			// The part after the second underscore of the block button name is the block id.
-			string[] array = currentPremiumBlockInfo.transform.parent.gameObject.name.Split('_');
-			int num = int.Parse(array[2]);
-			int num2 = int.Parse(tr_MsgBox.Find("Item_Count").Find("InputField").GetComponent<InputField>().text);
-			AddPremiumBlockCount(num, num2);
+			string[] nameParts = currentPremiumBlockInfo.transform.parent.gameObject.name.Split('_');
+			int blockId = int.Parse(nameParts[2]);
+			int amount = int.Parse(tr_MsgBox.Find("Item_Count").Find("InputField").GetComponent<InputField>().text);
+			AddPremiumBlockCount(blockId, amount);
 			msgBox_BuyOrAdd.transform.Find("Text_Count").GetComponent<Text>().text = currentPremiumBlockInfo.transform.Find("Text_Count").GetComponent<Text>().text;
 			msgBox_BuyOrAdd.SetActive(true);
 			UpdateBuyOrAddButtonInteractable();
 			Dictionary<string, string> dictionary = new Dictionary<string, string>();
 			dictionary.Add("Name", msgBox_BuyOrAdd.transform.Find("Icons").Find("Icon_" + activeIconIndex).GetChild(0).GetComponent<Text>().text);
-			dictionary.Add("Count", num2.ToString());
+			dictionary.Add("Count", amount.ToString());
 			FlurryAnalyticsHelper.m_Instance.LogEvent("Block Purchased", dictionary);
 		}
 		else
@@ -721,9 +721,9 @@ public class UI_Controller : MonoBehaviour
 		{
 			currentQueuePBIndex++;
 		}
-		string[] array = queuePremiumBlocks[currentQueuePBIndex].name.Split('_');
+		string[] nameParts = queuePremiumBlocks[currentQueuePBIndex].name.Split('_');
 		currentBlockIndex = 0;
-		int.TryParse(array[2], out currentBlockIndex);
+		int.TryParse(nameParts[2], out currentBlockIndex);
 		currentPremiumBlockInfo = queuePremiumBlocks[currentQueuePBIndex].Find("Info").gameObject;
 		ShowPremiumBlock();
 	}
@@ -734,9 +734,9 @@ public class UI_Controller : MonoBehaviour
 		{
 			currentQueuePBIndex--;
 		}
-		string[] array = queuePremiumBlocks[currentQueuePBIndex].name.Split('_');
+		string[] nameParts = queuePremiumBlocks[currentQueuePBIndex].name.Split('_');
 		currentBlockIndex = 0;
-		int.TryParse(array[2], out currentBlockIndex);
+		int.TryParse(nameParts[2], out currentBlockIndex);
 		currentPremiumBlockInfo = queuePremiumBlocks[currentQueuePBIndex].Find("Info").gameObject;
 		ShowPremiumBlock();
 	}
@@ -782,9 +782,9 @@ public class UI_Controller : MonoBehaviour
 
 	public void ChooseCharacter(GameObject btn_Character)
 	{
-		string[] array = btn_Character.name.Split('_');
+		string[] nameParts = btn_Character.name.Split('_');
 		currentCharacterIndex = 0;
-		int.TryParse(array[2], out currentCharacterIndex);
+		int.TryParse(nameParts[2], out currentCharacterIndex);
 		currentCharacterLock = btn_Character.transform.Find("NeedToBuy").gameObject;
 		ShowCharacter();
 	}
@@ -855,10 +855,10 @@ public class UI_Controller : MonoBehaviour
 
 	public void SelectCharacter()
 	{
-		GameObject gameObject = scrollView[2].transform.Find("ScrollableList").Find("Btn_Character_" + currentCharacterIndex).gameObject;
-		if (gameObject != null)
+		GameObject btn_Character = scrollView[2].transform.Find("ScrollableList").Find("Btn_Character_" + currentCharacterIndex).gameObject;
+		if (btn_Character != null)
 		{
-			SetCharacter(gameObject, (ushort)currentCharacterIndex);
+			SetCharacter(btn_Character, (ushort)currentCharacterIndex);
 		}
 	}
 
@@ -868,11 +868,11 @@ public class UI_Controller : MonoBehaviour
 	/// </summary>
 	public void BuySkin(Text txt_Price)
 	{
-		int Result = 0;
-		int.TryParse(txt_Price.text, out Result);
-		if (Result <= m_Coins)
+		int price = 0;
+		int.TryParse(txt_Price.text, out price);
+		if (price <= m_Coins)
 		{
-			m_Coins -= Result;
+			m_Coins -= price;
 			ObscuredPrefs.SetInt("Coins", m_Coins);
 			AddCoins(0, false);
 			soundController.PlaySound(1);
@@ -977,15 +977,15 @@ public class UI_Controller : MonoBehaviour
 	/// </summary>
 	private void TopBlocks()
 	{
-		float num = scrollView[m_OldBlockType].GetComponent<RectTransform>().sizeDelta.y / scrollView[m_OldBlockType].transform.Find("ScrollableList").GetComponent<RectTransform>().sizeDelta.y;
-		scrollView[m_OldBlockType].verticalScrollbar.value += num * scrollSpeed * Time.deltaTime;
+		float heightRatio = scrollView[m_OldBlockType].GetComponent<RectTransform>().sizeDelta.y / scrollView[m_OldBlockType].transform.Find("ScrollableList").GetComponent<RectTransform>().sizeDelta.y;
+		scrollView[m_OldBlockType].verticalScrollbar.value += heightRatio * scrollSpeed * Time.deltaTime;
 		Invoke("TopBlocks", Time.deltaTime);
 	}
 
 	private void BottomBlocks()
 	{
-		float num = scrollView[m_OldBlockType].GetComponent<RectTransform>().sizeDelta.y / scrollView[m_OldBlockType].transform.Find("ScrollableList").GetComponent<RectTransform>().sizeDelta.y;
-		scrollView[m_OldBlockType].verticalScrollbar.value -= num * scrollSpeed * Time.deltaTime;
+		float heightRatio = scrollView[m_OldBlockType].GetComponent<RectTransform>().sizeDelta.y / scrollView[m_OldBlockType].transform.Find("ScrollableList").GetComponent<RectTransform>().sizeDelta.y;
+		scrollView[m_OldBlockType].verticalScrollbar.value -= heightRatio * scrollSpeed * Time.deltaTime;
 		Invoke("BottomBlocks", Time.deltaTime);
 	}
 
@@ -1025,25 +1025,25 @@ public class UI_Controller : MonoBehaviour
 			{
 				// Read returns -1 at the end of the text and 0 for an empty slot, and both are
 				// skipped.
-				int num = stringReader.Read();
-				if (num <= 0)
+				int blockId = stringReader.Read();
+				if (blockId <= 0)
 				{
 					continue;
 				}
-				Transform transform = null;
+				Transform btn_Block = null;
 				// The regular block list is searched first. Only if the block is not there is the
 				// premium list used, which brings in its owned count.
-				transform = scrollView[0].transform.GetChild(1).Find("Btn_Block_" + num);
-				if (transform != null)
+				btn_Block = scrollView[0].transform.GetChild(1).Find("Btn_Block_" + blockId);
+				if (btn_Block != null)
 				{
-					ChooseBlock(transform.gameObject);
+					ChooseBlock(btn_Block.gameObject);
 					continue;
 				}
-				transform = scrollView[1].transform.GetChild(1).Find("Btn_Block_" + num);
-				if (transform != null)
+				btn_Block = scrollView[1].transform.GetChild(1).Find("Btn_Block_" + blockId);
+				if (btn_Block != null)
 				{
-					currentBlockIndex = num;
-					currentPremiumBlockInfo = transform.transform.Find("Info").gameObject;
+					currentBlockIndex = blockId;
+					currentPremiumBlockInfo = btn_Block.transform.Find("Info").gameObject;
 					AddBlockToInventory();
 				}
 			}
@@ -1334,9 +1334,9 @@ public class UI_Controller : MonoBehaviour
 			FlurryAnalyticsHelper.m_Instance.SendEvent("Gift Clicked");
 			m_GiftedCoins = UnityEngine.Random.Range(10, 20);
 			// For example, a roll of 7 with a counter of 3 gives a 21 minute wait.
-			int num = UnityEngine.Random.Range(5, 10) * m_GiftCounter;
-			m_GiftMenuTimer.text = "Next Gift In " + num + " Min";
-			m_GiftAvailableTime = DateTime.Now.AddMinutes(num);
+			int waitMinutes = UnityEngine.Random.Range(5, 10) * m_GiftCounter;
+			m_GiftMenuTimer.text = "Next Gift In " + waitMinutes + " Min";
+			m_GiftAvailableTime = DateTime.Now.AddMinutes(waitMinutes);
 			ObscuredPrefs.SetString("GiftTakeTime", m_GiftAvailableTime.ToString(CultureInfo.InvariantCulture));
 			StartCoroutine(UpdateGiftTimer());
 			UnityEngine.Debug.Log("Gift. Coin count: ");
@@ -1456,11 +1456,11 @@ public class UI_Controller : MonoBehaviour
 			{
 				// Buttons are named with a zero-padded number starting at 01, so index 0 maps to
 				// Btn_InApp_01. Entries with an empty price are left as they are.
-				Button component = shopPanel.transform.Find("Btn_InApp_0" + (i + 1)).GetComponent<Button>();
-				if (component != null)
+				Button btn_InApp = shopPanel.transform.Find("Btn_InApp_0" + (i + 1)).GetComponent<Button>();
+				if (btn_InApp != null)
 				{
-					component.interactable = true;
-					component.transform.Find("Price").GetChild(0).GetComponent<Text>().text = m_CoinPrices[i];
+					btn_InApp.interactable = true;
+					btn_InApp.transform.Find("Price").GetChild(0).GetComponent<Text>().text = m_CoinPrices[i];
 				}
 			}
 		}
@@ -1509,37 +1509,37 @@ public class UI_Controller : MonoBehaviour
 		{
 			ObscuredPrefs.SetString(m_PremiumBlocksSaveKey, string.Empty);
 		}
-		string @string = ObscuredPrefs.GetString(m_PremiumBlocksSaveKey);
-		if (@string.Length != 0)
+		string savedBlocks = ObscuredPrefs.GetString(m_PremiumBlocksSaveKey);
+		if (savedBlocks.Length != 0)
 		{
-			Transform transform = scrollView[1].transform.GetChild(1);
-			string[] array = @string.Split(',');
-			for (int i = 0; i < array.Length; i++)
+			Transform blockList = scrollView[1].transform.GetChild(1);
+			string[] entries = savedBlocks.Split(',');
+			for (int i = 0; i < entries.Length; i++)
 			{
-				string[] array2 = array[i].Split('_');
-				transform.Find("Btn_Block_" + array2[0]).Find("Info").Find("Text_Count").GetComponent<Text>()
-					.text = array2[1];
+				string[] idAndCount = entries[i].Split('_');
+				blockList.Find("Btn_Block_" + idAndCount[0]).Find("Info").Find("Text_Count").GetComponent<Text>()
+					.text = idAndCount[1];
 			}
 		}
 	}
 
 	public void SaveBoughtPremiumBlocks()
 	{
-		Transform transform = scrollView[1].transform.GetChild(1);
+		Transform blockList = scrollView[1].transform.GetChild(1);
 		string text = string.Empty;
 		// Child 0 of the list is skipped. Only counts that are not empty and not zero are stored.
-		for (int i = 1; i < transform.childCount; i++)
+		for (int i = 1; i < blockList.childCount; i++)
 		{
-			Transform child = transform.GetChild(i);
-			Text component = child.Find("Info").Find("Text_Count").GetComponent<Text>();
-			if (!(component.text == string.Empty) && !(component.text == "0"))
+			Transform child = blockList.GetChild(i);
+			Text txt_Count = child.Find("Info").Find("Text_Count").GetComponent<Text>();
+			if (!(txt_Count.text == string.Empty) && !(txt_Count.text == "0"))
 			{
 				if (text.Length > 0)
 				{
 					text += ",";
 				}
-				string[] array = child.gameObject.name.Split('_');
-				text = text + array[2] + "_" + component.text;
+				string[] nameParts = child.gameObject.name.Split('_');
+				text = text + nameParts[2] + "_" + txt_Count.text;
 			}
 		}
 		ObscuredPrefs.SetString(m_PremiumBlocksSaveKey, text);
@@ -1551,26 +1551,25 @@ public class UI_Controller : MonoBehaviour
 		{
 			ObscuredPrefs.SetString(m_CharactersSaveKey, string.Empty);
 		}
-		string @string = ObscuredPrefs.GetString(m_CharactersSaveKey);
+		string savedCharacters = ObscuredPrefs.GetString(m_CharactersSaveKey);
 		m_BoughtCharacters = new List<int>();
-		if (@string.Length != 0)
+		if (savedCharacters.Length != 0)
 		{
-			string[] array = @string.Split(',');
-			Transform transform = scrollView[2].transform.Find("ScrollableList");
-			string[] array2 = array;
-			foreach (string text in array2)
+			string[] ids = savedCharacters.Split(',');
+			Transform characterList = scrollView[2].transform.Find("ScrollableList");
+			foreach (string text in ids)
 			{
 				// A failed parse gives 0, so empty entries, such as after the trailing comma
 				// written by SetBoughtCharacters, are skipped.
-				int Result = -1;
-				int.TryParse(text, out Result);
-				if (Result > 0)
+				int characterId = -1;
+				int.TryParse(text, out characterId);
+				if (characterId > 0)
 				{
-					m_BoughtCharacters.Add(Result);
-					Transform transform2 = transform.Find("Btn_Character_" + text);
-					if (transform2 != null)
+					m_BoughtCharacters.Add(characterId);
+					Transform btn_Character = characterList.Find("Btn_Character_" + text);
+					if (btn_Character != null)
 					{
-						transform2.Find("NeedToBuy").gameObject.SetActive(false);
+						btn_Character.Find("NeedToBuy").gameObject.SetActive(false);
 					}
 				}
 			}
@@ -1611,8 +1610,8 @@ public class UI_Controller : MonoBehaviour
 		loadingScreen.transform.GetChild(0).GetComponent<Text>().text = m_SurvivalLoadingText;
 		// The next bonus waits 15 to 29 minutes times the bonus counter. The wait is set before
 		// the level loads.
-		int num = UnityEngine.Random.Range(15, 30) * m_BonusCounter;
-		m_BonusAvailableTime = DateTime.Now.AddMinutes(num);
+		int waitMinutes = UnityEngine.Random.Range(15, 30) * m_BonusCounter;
+		m_BonusAvailableTime = DateTime.Now.AddMinutes(waitMinutes);
 		ObscuredPrefs.SetString("BonusTakeTime", m_BonusAvailableTime.ToString(CultureInfo.InvariantCulture));
 		StartCoroutine(UpdateBonusTimer());
 		// The current world and coins are saved before scene 0 reloads, so nothing from the
@@ -1652,16 +1651,16 @@ public class UI_Controller : MonoBehaviour
 	public void ShowBonusLevelResult(bool completed, float bonusCoins)
 	{
 		msgBox_BonusLevelResult.SetActive(true);
-		Text component = msgBox_BonusLevelResult.transform.Find("Text_Title").GetComponent<Text>();
+		Text txt_Title = msgBox_BonusLevelResult.transform.Find("Text_Title").GetComponent<Text>();
 		if (completed)
 		{
-			component.text = "Achievement Completed!";
-			component.color = Color.green;
+			txt_Title.text = "Achievement Completed!";
+			txt_Title.color = Color.green;
 		}
 		else
 		{
-			component.text = "Achievement Faild!";
-			component.color = Color.red;
+			txt_Title.text = "Achievement Faild!";
+			txt_Title.color = Color.red;
 		}
 		// The collected coins come from the bonus level controller. The bonus amount is passed in
 		// by the caller.
