@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using CodeStage.AntiCheat.Detectors;
@@ -125,7 +124,7 @@ public class UI_Controller : MonoBehaviour
 
 	public Transform skinSelector;
 
-	private UnityEngine.UI.Image lastBtnCharacterImage;
+	private Image lastBtnCharacterImage;
 
 	public Inventory inventory;
 
@@ -373,11 +372,11 @@ public class UI_Controller : MonoBehaviour
 		// After that the saved value always wins.
 		if (!PlayerPrefs.HasKey("WorldSize"))
 		{
-			if ((float)Engine.EngineInstance.lChunkSpawnDistance < sliderWorldSize.minValue)
+			if (Engine.EngineInstance.lChunkSpawnDistance < sliderWorldSize.minValue)
 			{
 				Engine.EngineInstance.lChunkSpawnDistance = (int)sliderWorldSize.minValue;
 			}
-			else if ((float)Engine.EngineInstance.lChunkSpawnDistance > sliderWorldSize.maxValue)
+			else if (Engine.EngineInstance.lChunkSpawnDistance > sliderWorldSize.maxValue)
 			{
 				Engine.EngineInstance.lChunkSpawnDistance = (int)sliderWorldSize.maxValue;
 			}
@@ -418,7 +417,7 @@ public class UI_Controller : MonoBehaviour
 
 	private void OnCheaterDetected()
 	{
-		UnityEngine.Debug.Log("Cheater Detected!");
+		Debug.Log("Cheater Detected!");
 	}
 
 	public void EnableMenu(bool enable)
@@ -544,12 +543,10 @@ public class UI_Controller : MonoBehaviour
 	/// </summary>
 	public void ChangePremiumBlockCount(bool increase)
 	{
-		int amount = 1;
 		InputField inputField = msgBox_BuyPremiumBlocks.transform.Find("Item_Count").Find("InputField").GetComponent<InputField>();
 		Text txt_Total = msgBox_BuyPremiumBlocks.transform.Find("Btn_Buy").Find("Text").GetComponent<Text>();
-		int price = 0;
-		amount = int.Parse(inputField.text);
-		price = int.Parse(currentPremiumBlockInfo.transform.Find("Text_Price").GetComponent<Text>().text);
+		int amount = int.Parse(inputField.text);
+		int price = int.Parse(currentPremiumBlockInfo.transform.Find("Text_Price").GetComponent<Text>().text);
 		if (increase)
 		{
 			if (amount < 999)
@@ -585,11 +582,9 @@ public class UI_Controller : MonoBehaviour
 	/// </summary>
 	public void ChangePremiumBlockCount(InputField inpField)
 	{
-		int amount = 1;
 		Text txt_Total = msgBox_BuyPremiumBlocks.transform.Find("Btn_Buy").Find("Text").GetComponent<Text>();
-		int price = 0;
-		price = int.Parse(currentPremiumBlockInfo.transform.Find("Text_Price").GetComponent<Text>().text);
-		amount = int.Parse(inpField.text);
+		int price = int.Parse(currentPremiumBlockInfo.transform.Find("Text_Price").GetComponent<Text>().text);
+		int amount = int.Parse(inpField.text);
 		if (amount < 1)
 		{
 			amount = 1;
@@ -646,7 +641,7 @@ public class UI_Controller : MonoBehaviour
 	public void AddPremiumBlockCount(int blockIndex, int value)
 	{
 		Transform btn_Block = scrollView[1].transform.GetChild(1).Find("Btn_Block_" + blockIndex);
-		Text txt_Count = btn_Block.transform.Find("Info").Find("Text_Count").GetComponent<Text>();
+		Text txt_Count = btn_Block.Find("Info").Find("Text_Count").GetComponent<Text>();
 		int count = int.Parse(txt_Count.text) + value;
 		if (count < 0)
 		{
@@ -880,7 +875,7 @@ public class UI_Controller : MonoBehaviour
 			SetBoughtCharacters();
 			currentCharacterLock.SetActive(false);
 			SetCharacter(currentCharacterLock.transform.parent.gameObject, (ushort)currentCharacterIndex);
-			UnityEngine.Debug.Log("Buy Skin. Skin ID: " + currentCharacterIndex);
+			Debug.Log("Buy Skin. Skin ID: " + currentCharacterIndex);
 			Dictionary<string, string> dictionary = new Dictionary<string, string>();
 			dictionary.Add("Name", msgBox_BuySkins.transform.Find("Icons").Find("Icon_" + activeIconIndex).GetChild(0).GetComponent<Text>().text);
 			dictionary.Add("Count", "1");
@@ -921,7 +916,7 @@ public class UI_Controller : MonoBehaviour
 	private void SetCharacter(GameObject btn_Character, ushort index)
 	{
 		Global.playerController.SetThirdPersonCharacter(index);
-		lastBtnCharacterImage = btn_Character.GetComponent<UnityEngine.UI.Image>();
+		lastBtnCharacterImage = btn_Character.GetComponent<Image>();
 		skinSelector.SetParent(lastBtnCharacterImage.transform);
 		skinSelector.localPosition = Vector3.zero;
 		ObscuredPrefs.SetInt("SelectedCharacterID", index);
@@ -931,12 +926,12 @@ public class UI_Controller : MonoBehaviour
 	/// Shows or hides an image through its alpha alone, so its layout is not affected. A null image
 	/// is ignored.
 	/// </summary>
-	private void EnableImage(bool enable, UnityEngine.UI.Image img)
+	private void EnableImage(bool enable, Image img)
 	{
-		if (!(img == null))
+		if (img != null)
 		{
 			Color color = img.color;
-			color.a = ((!enable) ? 0f : 1f);
+			color.a = enable ? 1f : 0f;
 			img.color = color;
 		}
 	}
@@ -1030,10 +1025,9 @@ public class UI_Controller : MonoBehaviour
 				{
 					continue;
 				}
-				Transform btn_Block = null;
 				// The regular block list is searched first. Only if the block is not there is the
 				// premium list used, which brings in its owned count.
-				btn_Block = scrollView[0].transform.GetChild(1).Find("Btn_Block_" + blockId);
+				Transform btn_Block = scrollView[0].transform.GetChild(1).Find("Btn_Block_" + blockId);
 				if (btn_Block != null)
 				{
 					ChooseBlock(btn_Block.gameObject);
@@ -1043,7 +1037,7 @@ public class UI_Controller : MonoBehaviour
 				if (btn_Block != null)
 				{
 					currentBlockIndex = blockId;
-					currentPremiumBlockInfo = btn_Block.transform.Find("Info").gameObject;
+					currentPremiumBlockInfo = btn_Block.Find("Info").gameObject;
 					AddBlockToInventory();
 				}
 			}
@@ -1135,7 +1129,7 @@ public class UI_Controller : MonoBehaviour
 
 	public void EnableToggle(bool enable)
 	{
-		if (!(btn_Toggle == null) && enable != btn_Toggle.GetComponent<Button>().interactable)
+		if (btn_Toggle != null && enable != btn_Toggle.GetComponent<Button>().interactable)
 		{
 			btn_Toggle.GetComponent<Button>().interactable = enable;
 		}
@@ -1148,11 +1142,11 @@ public class UI_Controller : MonoBehaviour
 			bToggleTurnedOn = value;
 			if (value)
 			{
-				btn_Toggle.transform.Find("Image").GetComponent<UnityEngine.UI.Image>().sprite = iconToggleOn;
+				btn_Toggle.transform.Find("Image").GetComponent<Image>().sprite = iconToggleOn;
 			}
 			else
 			{
-				btn_Toggle.transform.Find("Image").GetComponent<UnityEngine.UI.Image>().sprite = iconToggleOff;
+				btn_Toggle.transform.Find("Image").GetComponent<Image>().sprite = iconToggleOff;
 			}
 		}
 	}
@@ -1339,14 +1333,14 @@ public class UI_Controller : MonoBehaviour
 			m_GiftAvailableTime = DateTime.Now.AddMinutes(waitMinutes);
 			ObscuredPrefs.SetString("GiftTakeTime", m_GiftAvailableTime.ToString(CultureInfo.InvariantCulture));
 			StartCoroutine(UpdateGiftTimer());
-			UnityEngine.Debug.Log("Gift. Coin count: ");
+			Debug.Log("Gift. Coin count: ");
 		}
 		else
 		{
 			// The double button is greyed out, so the doubling can be used only once per gift.
 			m_GiftMenuTimer.transform.parent.Find("Btn_Double").GetComponent<Button>().interactable = false;
 			m_GiftedCoins *= 2;
-			UnityEngine.Debug.Log("Double Gift. Coin count: " + m_GiftedCoins);
+			Debug.Log("Double Gift. Coin count: " + m_GiftedCoins);
 		}
 		m_GiftText.text = "You Won <color=yellow>" + m_GiftedCoins + "</color>";
 	}
@@ -1356,7 +1350,7 @@ public class UI_Controller : MonoBehaviour
 		AdsManager.instance.ShowRewardVideo(_ID);
 		if (_ID == 1)
 		{
-			UnityEngine.Debug.Log("Clicked On Free Gift");
+			Debug.Log("Clicked On Free Gift");
 		}
 	}
 
@@ -1532,7 +1526,7 @@ public class UI_Controller : MonoBehaviour
 		{
 			Transform child = blockList.GetChild(i);
 			Text txt_Count = child.Find("Info").Find("Text_Count").GetComponent<Text>();
-			if (!(txt_Count.text == string.Empty) && !(txt_Count.text == "0"))
+			if (txt_Count.text != string.Empty && txt_Count.text != "0")
 			{
 				if (text.Length > 0)
 				{
@@ -1620,7 +1614,7 @@ public class UI_Controller : MonoBehaviour
 		Engine.TerrainType = 0;
 		Global.loadType = Global.LoadType.Bonus;
 		SaveCoins();
-		UnityEngine.SceneManagement.SceneManager.LoadScene(0);
+		SceneManager.LoadScene(0);
 	}
 
 	public void LeaveBonusLevel()
@@ -1629,7 +1623,7 @@ public class UI_Controller : MonoBehaviour
 		Global.loadType = Global.LoadType.Existed;
 		SaveCoins();
 		Global.bonusLevelController.ResetGeneration();
-		UnityEngine.SceneManagement.SceneManager.LoadScene(0);
+		SceneManager.LoadScene(0);
 	}
 
 	public void SetHealthBar(float value)
