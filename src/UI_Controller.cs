@@ -249,9 +249,8 @@ public class UI_Controller : MonoBehaviour
 
 	private void Awake()
 	{
-		// A sleep timeout of -1 is Unity's SleepTimeout.NeverSleep, so the screen stays on while
-		// the game runs.
-		Screen.sleepTimeout = -1;
+		// The screen stays on while the game runs.
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 		Global.uiController = this;
 		m_Coins = ObscuredPrefs.GetInt("Coins", 0);
 		// Adding zero leaves the balance unchanged and only writes the loaded coin count into the

@@ -98,6 +98,11 @@ namespace UnityEngine
 		public static int sleepTimeout;
 	}
 
+	public static class SleepTimeout
+	{
+		public const int NeverSleep = -1;
+	}
+
 	public static class Time
 	{
 		/// <summary>Each frame the host runs moves the time by this fixed step.</summary>
